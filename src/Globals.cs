@@ -1,0 +1,9 @@
+using UnityEngine;
+using Holoville.HOTween;
+
+/// <summary>
+/// Holds no members.
+/// </summary>
+public class Globals
+{
+}
