@@ -72,3 +72,5 @@ public class AchievsItem : MonoBehaviour {
 		}
 	}
 }
+
+public delegate void AchievsItemEventHandler(AchievsItem item);

@@ -215,8 +215,8 @@ public class Demo : MonoBehaviour {
 		
 		clearsCount++;
 		// The difficulty prompt fires only on exactly the Nth clear, is never shown twice per
-		// profile, and is skipped at Beginner difficulty.
-		if (clearsCount == Settings.clearsToReduceDifficulty && !ProfilesManager.currentProfile.difficultyReduceShown && Settings.difficulty != AppDifficulty.Beginner) {
+		// profile, and is skipped at Easy difficulty.
+		if (clearsCount == Settings.clearsToReduceDifficulty && !ProfilesManager.currentProfile.difficultyReduceShown && Settings.difficulty != Difficulty.Easy) {
 			DifficultyWindow window = WindowsManager.ShowWindow(WindowType.DifficultyWindow) as DifficultyWindow;
 			window.messageKey = "ReduceDifficulty";
 			ProfilesManager.currentProfile.difficultyReduceShown = true;

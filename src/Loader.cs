@@ -12,9 +12,11 @@ public class Loader : MonoBehaviour {
 	private void Start() {
 		OnColorSchemeChange();
 		percent.text = "0%";
+		ResourcesManager.OnLoadProgress += OnResourcesManagerLoadProgress;
 	}
 
 	private void OnDestroy() {
+		ResourcesManager.OnLoadProgress -= OnResourcesManagerLoadProgress;
 	}
 
 	private void OnResourcesManagerLoadProgress(float progress) {

@@ -39,3 +39,5 @@ public class MapItem : MonoBehaviour {
 		}
 	}
 }
+
+public delegate void MapItemEventHandler(MapItem item);

@@ -532,7 +532,7 @@ public class Profile
 		return null;
 	}
 
-	public Achievement GetAchievement(AchievementKind kind, int param)
+	public Achievement GetAchievement(AchievementKind kind, int param = 0)
 	{
 		foreach (Achievement ach in achievements)
 		{
@@ -545,3 +545,5 @@ public class Profile
 	}
 
 }
+
+public delegate void ProfileEventHandler(Profile profile);

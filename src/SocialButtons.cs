@@ -144,3 +144,9 @@ public class SocialButtons : MonoBehaviour {
 		Application.OpenURL(url);
 	}
 }
+
+public enum SocialButtonsKind {
+	Menu,
+	Achiev,
+	Win
+}

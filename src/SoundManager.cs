@@ -5,6 +5,11 @@ using Holoville.HOTween;
 
 public delegate void SoundManagerEventHandler();
 
+public enum SoundFX {
+	Tap,
+	Open
+}
+
 public class SoundManager : MonoBehaviour {
 	private const string MUSIC_VAR_NAME = "Music";
 	private const string SOUND_VAR_NAME = "Sound";

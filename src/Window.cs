@@ -273,3 +273,10 @@ public class Window : MonoBehaviour {
 		DispatchOnHideComplete();
 	}
 }
+
+public delegate void WindowEventHandler(Window window);
+public delegate void WindowButtonEventHandler(Window window, WindowButtonType buttonType);
+
+public enum WindowButtonType {
+	Ok
+}

@@ -508,3 +508,23 @@ public class WindowsManager : MonoBehaviour {
 		}
 	}
 }
+
+public delegate void WindowsManagerEventHandler();
+
+public enum WindowType {
+	SettingsWindow,
+	ResetWindow,
+	PauseWindow,
+	WinWindow,
+	PageHelpWindow,
+	DifficultyWindow,
+	AchievWindow,
+	MessageWindow
+}
+
+/// <summary>
+/// A lone float for HOTween to animate by name where there is no object property to drive.
+/// </summary>
+public class TweenValue {
+	public float factor;
+}
