@@ -36,13 +36,13 @@ public class LocalizedString
 
 	public static implicit operator string(LocalizedString s)
 	{
-		return s == null ? null : s.ToString();
+		return s.ToString();
 	}
 
 	public override string ToString()
 	{
 		string text;
-		if (Localizing.currentLanguage != null && values.TryGetValue(Localizing.currentLanguage, out text))
+		if (values.TryGetValue(Localizing.currentLanguage, out text))
 		{
 			return text;
 		}

@@ -62,11 +62,6 @@ public class Localizing
 	{
 		get
 		{
-			if (availableLanguages.Count == 0)
-			{
-				return mCurrentLanguage;
-			}
-
 			int index = availableLanguages.IndexOf(mCurrentLanguage) + 1;
 			if (index >= availableLanguages.Count)
 			{

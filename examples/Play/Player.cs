@@ -11,6 +11,8 @@ using UnityEngine.UI;
 public class Player
 {
 	const float StrokeStep = 20f;
+	// A tap takes a few frames: no one taps twice in two frames, the time a sound takes to load.
+	const float TapTime = 0.1f;
 
 	public static int Main(string[] args)
 	{
@@ -106,7 +108,7 @@ public class Player
 				if (info != null && info.GetParameters().All(p => p.HasDefaultValue))
 				{
 					Engine.Guard(() => info.Invoke(c, info.GetParameters().Select(p => p.DefaultValue).ToArray()));
-					Engine.RunFrame();
+					Engine.RunSeconds(TapTime);
 					return;
 				}
 			}
