@@ -1,5 +1,5 @@
 // Stand-in for the HOTween tween library (Holoville.HOTween): a small working replacement that
-// moves public float, Vector3 and Color fields or properties by name, with the eases, delays,
+// moves public float and Vector3 fields or properties by name, with the eases, delays,
 // callbacks and time-scale-independent updates that the game uses. It ticks once a frame from a
 // hidden engine object that it makes itself.
 using System;
@@ -56,8 +56,6 @@ namespace Holoville.HOTween
 		internal MemberInfo[] members;
 		internal object[] startValues;
 		internal bool started, killed;
-
-		public bool isComplete { get; internal set; }
 	}
 
 	public static class HOTween
@@ -124,11 +122,6 @@ namespace Holoville.HOTween
 		static object Lerp(object from, object to, float t)
 		{
 			if (from is Vector3) return Vector3.LerpUnclamped((Vector3)from, (Vector3)to, t);
-			if (from is Color)
-			{
-				Color a = (Color)from, b = (Color)to;
-				return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-			}
 			float f = (float)from;
 			return f + (Convert.ToSingle(to) - f) * t;
 		}
@@ -156,7 +149,6 @@ namespace Holoville.HOTween
 			if (tw.parms.onUpdate != null) tw.parms.onUpdate();
 			if (t >= 1 && !tw.killed)
 			{
-				tw.isComplete = true;
 				Kill(tw);
 				if (tw.parms.onComplete != null) tw.parms.onComplete();
 			}

@@ -272,7 +272,7 @@ namespace UnityEngine
 
 		internal static void CancelInvoke(MonoBehaviour owner, string methodName)
 		{
-			invokes.RemoveAll(i => i.owner == owner && (methodName == null || i.methodName == methodName));
+			invokes.RemoveAll(i => i.owner == owner && i.methodName == methodName);
 		}
 
 		/// <summary>Runs the routine up to its first yield at once, as Unity does.</summary>
@@ -287,7 +287,7 @@ namespace UnityEngine
 
 		internal static void StopCoroutines(MonoBehaviour owner, string methodName)
 		{
-			foreach (Coroutine c in coroutines.Where(c => c.owner == owner && (methodName == null || c.methodName == methodName)))
+			foreach (Coroutine c in coroutines.Where(c => c.owner == owner && c.methodName == methodName))
 			{
 				c.done = true;
 			}

@@ -58,8 +58,6 @@ namespace UnityEngine
 		[NonSerialized] private bool mActive = true;
 		[NonSerialized] private RectTransform mTransform;
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name) : this(name, false) { }
 
 		internal GameObject(string name, bool isPrefab)
@@ -125,8 +123,6 @@ namespace UnityEngine
 		[SerializeField] private bool m_Enabled = true;
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-
-		public bool isActiveAndEnabled { get { return m_Enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -137,8 +133,6 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
 
 		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-
-		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 
@@ -151,11 +145,9 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.AddCoroutine(this, routine, null); }
 
 		public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, methodName); }
-
-		public void StopAllCoroutines() { Engine.StopCoroutines(this, null); }
 	}
 
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		[NonSerialized] internal Transform mParent;
 		[NonSerialized] internal List<Transform> children = new List<Transform>();
@@ -164,13 +156,7 @@ namespace UnityEngine
 		public Vector3 localScale = Vector3.one;
 		public Vector3 localEulerAngles;
 
-		public Transform parent { get { return mParent; } set { SetParent(value, true); } }
-
-		public int childCount { get { return children.Count; } }
-
-		public Transform GetChild(int index) { return children[index]; }
-
-		public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
+		public Transform parent { get { return mParent; } }
 
 		public Vector3 lossyScale
 		{
@@ -183,8 +169,6 @@ namespace UnityEngine
 			get { return mParent == null ? localPosition : mParent.position + Vector3.Scale(mParent.lossyScale, localPosition); }
 			set { localPosition = mParent == null ? value : Divide(value - mParent.position, mParent.lossyScale); }
 		}
-
-		public void SetParent(Transform newParent) { SetParent(newParent, true); }
 
 		public void SetParent(Transform newParent, bool worldPositionStays)
 		{

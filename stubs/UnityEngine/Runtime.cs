@@ -21,9 +21,7 @@ namespace UnityEngine
 		public static float timeScale = 1f;
 		public static float deltaTime { get { return Engine.FrameTime * timeScale; } }
 		public static float unscaledDeltaTime { get { return Engine.FrameTime; } }
-		public static float time { get { return Engine.time; } }
 		public static float unscaledTime { get { return Engine.unscaledTime; } }
-		public static int frameCount { get { return Engine.frameCount; } }
 	}
 
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
@@ -190,11 +188,9 @@ namespace UnityEngine
 	/// <summary>A blank placeholder: the game's art is missing here.</summary>
 	public class Sprite : Object
 	{
-		public Texture2D texture { get; private set; }
-
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { texture = texture, name = "Sprite" };
+			return new Sprite { name = texture.name };
 		}
 
 		internal static Sprite Placeholder(string name) { return new Sprite { name = name }; }
@@ -265,7 +261,6 @@ namespace UnityEngine
 	public class Camera : Behaviour
 	{
 		public Color backgroundColor;
-		public bool orthographic = true;
 
 		public Ray ScreenPointToRay(Vector3 position) { return ScreenRay(position); }
 
