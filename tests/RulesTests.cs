@@ -34,7 +34,7 @@ public class RulesTests
 			string more = "[" + string.Join(",", Enumerable.Repeat(1, 120)) + "]";
 			p = Loaded("{\"pgh\":[1,1,1],\"lvs\":" + more + ",\"ach\":[{\"id\":\"gone\",\"c\":1,\"n\":3},{\"id\":\"pure_5\",\"c\":1,\"n\":5}]}");
 			Assert.Equal((2, 98, 98, 3 + 98 / 10, 1), (p.pagesHelpShown.Count, p.levelsComplete.Count, p.starsCount, p.hintsCount, p.currentLevelId));
-			Assert.True(p.GetAchievementById("pure_5").isComplete && p.GetAchievementById("levels_98").isComplete);
+			Assert.True(p.GetAchievementById("pure_5").isComplete && p.GetAchievementById("page_2").isComplete);
 
 			p = Loaded("{\"pgh\":[1],\"lvs\":[1,0,1]}");
 			Assert.Equal((2, 98, 2, 3), (p.pagesHelpShown.Count, p.levelsComplete.Count, p.starsCount, p.hintsCount));
@@ -106,20 +106,20 @@ public class RulesTests
 			complete(1, 5);
 			p.pureLevelsCount = 4;
 			Assert.Empty(p.CheckAchievements());
-			Assert.Equal(new[] { "50%", "5%", "10%", "0%", "0%", "" }, new[] { "levels_10", "levels_98", "page_1", "all_pages", "all_achievs", "pure_5" }.Select(count));
+			Assert.Equal(new[] { "50%", "10%", "0%", "0%", "" }, new[] { "levels_10", "page_1", "all_pages", "all_achievs", "pure_5" }.Select(count));
 
 			complete(50, 98);
 			p.pureLevelsCount = 5;
 			Assert.Equal(new[] { "pure_5", "levels_10", "page_2" }, p.CheckAchievements().Select(a => a.info.id));
-			Assert.Equal(new[] { "100%", "55%", "100%", "50%", "38%" }, new[] { "levels_10", "levels_98", "page_2", "all_pages", "all_achievs" }.Select(count));
+			Assert.Equal(new[] { "100%", "100%", "50%", "43%" }, new[] { "levels_10", "page_2", "all_pages", "all_achievs" }.Select(count));
 
 			complete(6, 49);
-			Assert.Equal(new[] { "levels_98", "page_1", "all_pages" }, p.CheckAchievements().Select(a => a.info.id));
-			Assert.Equal("75%", count("all_achievs"));
+			Assert.Equal(new[] { "page_1", "all_pages" }, p.CheckAchievements().Select(a => a.info.id));
+			Assert.Equal("71%", count("all_achievs"));
 			p.GetAchievementById("tiles_2").isComplete = p.GetAchievementById("whole_tile").isComplete = true;
 			Assert.Equal("all_achievs", p.CheckAchievements().Single().info.id);
 			Assert.Equal("100%", count("all_achievs"));
-			Assert.Contains("{\"id\":\"all_achievs\",\"c\":1,\"n\":8}", PlayerPrefs.GetString("Profile.Data"));
+			Assert.Contains("{\"id\":\"all_achievs\",\"c\":1,\"n\":7}", PlayerPrefs.GetString("Profile.Data"));
 		}
 	}
 }

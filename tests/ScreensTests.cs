@@ -65,10 +65,10 @@ public class ScreensTests
 			for (int id = 1; id <= 10; id++) ProfilesManager.currentProfile.SetLevelComplete(id);
 			ProfilesManager.currentProfile.CheckAchievements();
 			game.Run("click Menu OnAchievsButtonClick", "wait 1");
-			GameObject locked = game.Find("item"), levels10 = game.Find("Item3"), levels98 = game.Find("Item4");
+			GameObject locked = game.Find("item"), levels10 = game.Find("Item3"), page1 = game.Find("Item4");
 			Assert.Equal("Warming up", Child(levels10, "title").GetComponent<Text>().text);
 			Assert.Equal("100%", Child(levels10, "count").GetComponent<Text>().text);
-			Assert.Equal("10%", Child(levels98, "count").GetComponent<Text>().text);
+			Assert.Equal("20%", Child(page1, "count").GetComponent<Text>().text);
 			Assert.True(Child(locked, "lockIcon").activeSelf);
 			Assert.False(Child(levels10, "lockIcon").activeSelf);
 			Assert.True(Child(levels10, "icon").activeSelf);
