@@ -70,7 +70,7 @@ public class Achievs : MonoBehaviour {
 	}
 	
 	void DeferredSetScrollPosition () {
-		scroll.horizontalNormalizedPosition = 0;
+		scroll.verticalNormalizedPosition = 1;
 	}
 	
 	/// <summary>

@@ -255,11 +255,11 @@ public class DrawTile : MonoBehaviour
 				break;
 			case Difficulty.Normal:
 				drawAccuracy = Settings.normalDrawAccuracy;
-				pathAccuracy = Settings.easyPathAccuracy;
+				pathAccuracy = Settings.normalPathAccuracy;
 				break;
 			case Difficulty.Hard:
 				drawAccuracy = Settings.hardDrawAccuracy;
-				pathAccuracy = Settings.easyPathAccuracy;
+				pathAccuracy = Settings.hardPathAccuracy;
 				break;
 			}
 

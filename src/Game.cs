@@ -264,7 +264,7 @@ public class Game : MonoBehaviour
 			lineRenderer.color = Settings.frameColor;
 		}
 
-		LevelInfo levelInfo = ProfilesManager.currentProfile.currentLevelInfo;
+		LevelInfo levelInfo = App.currentScene == SceneType.Demo ? Info.demoLevel : ProfilesManager.currentProfile.currentLevelInfo;
 		Color shapeColor = Settings.GetColor(levelInfo.color);
 		Color backColor = Settings.GetBackColor(levelInfo.color);
 		Tile.shapeColor = shapeColor;
@@ -381,8 +381,7 @@ public class Game : MonoBehaviour
 
 					float drawAccuracy = 0; //painted enough
 					float minPathAccuracy = 0; //painted not too far from the right lines
-					// Normal and Hard use the easy path threshold. Only the coverage threshold
-					// changes with difficulty.
+					// Each difficulty has its own coverage and path thresholds.
 					switch(Settings.difficulty)
 					{
 						case Difficulty.Easy:
@@ -391,11 +390,11 @@ public class Game : MonoBehaviour
 							break;
 						case Difficulty.Normal:
 							drawAccuracy = Settings.normalDrawAccuracy;
-							minPathAccuracy = Settings.easyPathAccuracy;
+							minPathAccuracy = Settings.normalPathAccuracy;
 							break;
 						case Difficulty.Hard:
 							drawAccuracy = Settings.hardDrawAccuracy;
-							minPathAccuracy = Settings.easyPathAccuracy;
+							minPathAccuracy = Settings.hardPathAccuracy;
 							break;
 					}
 					

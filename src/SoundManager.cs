@@ -85,10 +85,9 @@ public class SoundManager : MonoBehaviour {
 			DontDestroyOnLoad(gameObject);
 		} else {
 			DestroyImmediate(gameObject);
+			return;
 		}
 	
-		// Saved settings are read even by a copy that is being destroyed; they only update the
-		// shared static flags.
 		string key = MUSIC_VAR_NAME;
 		
 		if (PlayerPrefs.HasKey(key)) {
@@ -293,9 +292,9 @@ public class SoundManager : MonoBehaviour {
 		
 		AudioClip soundClip = (AudioClip) soundRequest.asset;
 		
-		// Add throws if the same name finishes loading twice, for example when it is requested
-		// again before its first load completes.
-		sounds.Add(parms.name, soundClip);
+		// The same name may finish loading twice when it is requested again before its first load
+		// completes; the later clip takes its place.
+		sounds[parms.name] = soundClip;
 		
 		if (parms.play && mSoundEnabled) {
 			StartCoroutine("_PlayDelayedSoundFX", parms);

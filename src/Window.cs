@@ -154,6 +154,11 @@ public class Window : MonoBehaviour {
 		
 		shown = true;
 		
+		// A hide still sliding out is stopped, so its end cannot deactivate the reopened window.
+		for(int i = 0; i < tweens.Length; i++) {
+			HOTween.Kill(tweens[i]);
+		}
+		
 		if(deferred) {
 			showWindowImmediate = immediate;
 			// The 0.4 s wait lets the window being replaced finish sliding out first. The string

@@ -57,9 +57,9 @@ public class WindowsManager : MonoBehaviour {
             instance = this;
             DontDestroyOnLoad(gameObject);
 		} else {
-            // A duplicate manager from a reloaded scene destroys itself. The code below still runs
-            // on the destroyed object.
+            // A duplicate manager from a reloaded scene destroys itself and goes no further.
             DestroyImmediate(gameObject);
+            return;
 		}
 		
 		// background
@@ -80,7 +80,9 @@ public class WindowsManager : MonoBehaviour {
 	}
 	
     private void OnDestroy() {
-        instance = null;
+        if(instance == this) {
+            instance = null;
+        }
     }
 
 	 /*=============================================================

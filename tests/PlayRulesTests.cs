@@ -41,6 +41,10 @@ public class PlayRulesTests
 			Assert.Equal("0.037 1.0 True False", compare(Rows(4, 7)));
 			Assert.Equal("0.000 0.0 True False", compare(Rows(8, 9)));
 			Assert.Equal("0.001 1.0 True True", compare(Rows(0, 10)));
+			// Hard judges the path by its own threshold, not Easy's.
+			Settings.difficulty = Difficulty.Hard;
+			Settings.easyPathAccuracy = 1.01f;
+			Assert.Equal("1.000 1.0 False False", compare(Rows(5, 6)));
 		}
 	}
 
@@ -102,6 +106,18 @@ public class PlayRulesTests
 			tiles[3].Lock();
 			Assert.Contains("sound_open", g.Run("stroke 300,1300 400,1300", "wait 2"));
 			Assert.True(P.IsLevelComplete(1));
+		}
+	}
+
+	[Fact]
+	public void EachDifficultyLocksTilesByItsOwnPathThreshold()
+	{
+		using (GameHarness g = PlayTests.Level1())
+		{
+			// Easy's threshold is out of reach; Normal's own is met by drawing along the shapes.
+			Settings.difficulty = Difficulty.Normal;
+			Settings.easyPathAccuracy = 1.01f;
+			Assert.Contains("sound_open", PlayTests.Draw(g, 1));
 		}
 	}
 

@@ -37,7 +37,7 @@ public class PlayTests
 		return g.Printed.Substring(n) + g.Run("wait 2", "screen");
 	}
 
-	static GameHarness Level1()
+	public static GameHarness Level1()
 	{
 		GameHarness g = new GameHarness();
 		g.Run("wait 2");
@@ -213,6 +213,10 @@ public class PlayTests
 		using (GameHarness g = new GameHarness())
 		{
 			Assert.Contains("Sound: music_1", g.Run("wait 2"));
+			// Asked for twice before its first load ends, the sound still plays.
+			SoundManager.PlaySoundFX(SoundFX.Open);
+			SoundManager.PlaySoundFX(SoundFX.Open);
+			Assert.Contains("Sound: sound_open", g.Run("wait 1"));
 			P.SetPageHelpShown(1);
 			Assert.Contains("Sound: sound_tap", ToLevel(g, 1));
 			// Page 1's notes, in order, one a locked tile.

@@ -45,6 +45,9 @@ public class ScreensTests
 			string printed = game.Run("wait 2", "click SettingsButton OnButtonClick", "wait 1",
 				"click SettingsWindow OnDifficultyButtonClick", "click SettingsWindow OnColorsButtonClick", "click SettingsWindow OnLanguageButtonClick",
 				"click SettingsWindow OnMusicButtonClick", "click SettingsWindow OnSoundButtonClick", "wait 1", "screen", "click SettingsWindow OnCloseButtonClick", "wait 1");
+			// Closed and opened again before it has slid out, the window stays open.
+			Assert.Contains("Windows: SettingsWindow", game.Run("click SettingsButton OnButtonClick", "wait 1", "click SettingsWindow OnCloseButtonClick",
+				"click SettingsButton OnButtonClick", "wait 1", "screen", "click SettingsWindow OnCloseButtonClick", "wait 1"));
 			Assert.Equal(Difficulty.Hard, Settings.difficulty);
 			Assert.Equal(Settings.darkGreenColor, game.Get<Image>("playButton").color);
 			Assert.Equal(Settings.darkBackColor, game.Get<Camera>("menuCamera").backgroundColor);

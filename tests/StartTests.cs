@@ -17,6 +17,9 @@ public class StartTests
 			string screen = game.Run("screen");
 			Assert.Contains("Scene: Menu", screen);
 			Assert.Contains("playLabel: Play", screen);
+			// A second manager, as a reloaded scene would hold, leaves the first in charge.
+			Object.Instantiate(game.Find("WindowsManager"));
+			Assert.Contains("Scene: About", game.Run("click Menu OnAboutButtonClick", "wait 1", "screen"));
 		}
 	}
 }
