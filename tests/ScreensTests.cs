@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The screens' jobs (DESIGN.md 2, 3, 10-14, 17-20), each driven through the start's commands.</summary>
+/// <summary>The screens' jobs, each driven through the start's commands.</summary>
 public class ScreensTests
 {
 	/// <summary>"Scene|Windows" for each screen command in the printed text.</summary>
