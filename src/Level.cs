@@ -95,7 +95,7 @@ public class Level : MonoBehaviour {
 			WindowsManager.ShowBackground();
 			PageHelpWindow window = WindowsManager.ShowWindow(WindowType.PageHelpWindow) as PageHelpWindow;
 			window.pageId = currentPageId;
-		} else if (!ProfilesManager.currentProfile.difficultyIncreaseShown && ProfilesManager.currentProfile.pureLevelsCount >= Settings.pursToIncreaseDifficulty && Settings.difficulty != Difficulty.Hard) {
+		} else if (!ProfilesManager.currentProfile.difficultyIncreaseShown && ProfilesManager.currentProfile.pureLevelsCount >= Settings.pureLevelsToIncreaseDifficulty && Settings.difficulty != Difficulty.Hard) {
 			WindowsManager.ShowBackground();
 			DifficultyWindow window = WindowsManager.ShowWindow(WindowType.DifficultyWindow) as DifficultyWindow;
 			window.messageKey = "IncreaseDifficulty";

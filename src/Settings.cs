@@ -31,7 +31,7 @@ public class Settings {
 	/// adjusting logic lives outside this class.
 	/// </summary>
 	public static int clearsToReduceDifficulty = 5;
-	public static int pursToIncreaseDifficulty = 5;
+	public static int pureLevelsToIncreaseDifficulty = 5;
 	
 	public static int addHintPeriod = 10;
 	
