@@ -123,7 +123,6 @@ public class TouchManager : MonoBehaviour {
 	/// </summary>
 	Vector3 GetSecondTouch(Vector3 firstTouch) {
 		Vector3 tOffset = firstTouch - touchesCenter;
-		Vector3 tRes = touchesCenter - tOffset;
-        return tRes;
+        return touchesCenter - tOffset;
 	}
 }
